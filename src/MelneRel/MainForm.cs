@@ -530,7 +530,7 @@ namespace MelneRel
 			{
 				Invoke(new DelegateVoidParameter(InitProg));
 			}
-			else if (e.TypeResult == TYPE_RESULT.ErrorPort)
+			else if (e.TypeResult == TYPE_RESULT.PortError)
 			{
 				Invoke(new DelegateVoidParameter(MsgUpgradePortError));
 			}
