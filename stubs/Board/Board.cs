@@ -23,10 +23,16 @@ namespace MelneRel.Stubs
             Nome = nome;
             Is64k = tipo == "64K";
             Flash = new byte[Is64k ? 0x10000 : 0x8000];
-            for (int i = 0; i < Flash.Length; i++)
-                Flash[i] = 0xFF;
+            Cancella();
             if (immagine != null)
                 File.ReadAllBytes(immagine).CopyTo(Flash, 0);
+        }
+
+        // flash vuota: tutti i byte a FF
+        void Cancella()
+        {
+            for (int i = 0; i < Flash.Length; i++)
+                Flash[i] = 0xFF;
         }
 
         // esegue un record e restituisce la risposta (null se il micro non risponde)
@@ -41,8 +47,7 @@ namespace MelneRel.Stubs
             case 0x03:
                 if (d[0] == 0x07)
                 {
-                    for (int i = 0; i < Flash.Length; i++)
-                        Flash[i] = 0xFF;
+                    Cancella();
                     Sicurezza = 0;
                     Log("cancellazione completa");
                 }
@@ -84,7 +89,6 @@ namespace MelneRel.Stubs
             case 0x04:
                 int inizio = d[0] * 256 + d[1];
                 int fine = d[2] * 256 + d[3];
-                StringBuilder sb = new StringBuilder();
                 if (d[4] == 0x01)
                 {
                     Log("blank check {0:X4}-{1:X4}", inizio, fine);
@@ -94,6 +98,7 @@ namespace MelneRel.Stubs
                     return ".\r\n";
                 }
                 Log("lettura {0:X4}-{1:X4}", inizio, fine);
+                StringBuilder sb = new StringBuilder();
                 for (int i = inizio; i <= fine; i += 16)
                 {
                     sb.AppendFormat("{0:X4}=", i);
