@@ -635,7 +635,11 @@ namespace MelneRel
             {
                 MainForm.Invoke(dSetText, new object[] { "Reset..." });
                 iStato = StatoConnessione.Reset;
-                WriteComm(new byte[] { 0x02, 0x00, 0x00, 0x03, 0x03, 0x00, 0x00 });
+                if (WriteComm(new byte[] { 0x02, 0x00, 0x00, 0x03, 0x03, 0x00, 0x00 }) == null)
+                {
+                    iStato = StatoConnessione.StandBy;
+                    return false;
+                }
 
                 time.Change(3000, -1);
                 while (iStato == StatoConnessione.Reset)
@@ -659,7 +663,11 @@ namespace MelneRel
                         return false;
                     time.Change(-1, 1000);
                     MainForm.Invoke(dSetText, new object[] { "Start..." });
-                    WriteComm(new byte[] { 0x04, 0x00, 0x00, 0x03, 0x03, 0x01, 0x00, 0x00, 0x00 });
+                    if (WriteComm(new byte[] { 0x04, 0x00, 0x00, 0x03, 0x03, 0x01, 0x00, 0x00, 0x00 }) == null)
+                    {
+                        iStato = StatoConnessione.StandBy;
+                        return false;
+                    }
                     //attendo 3 secondi
                     Thread.Sleep(3000);
                     MainForm.Invoke(dAddText, new object[] { "fatto!" });
@@ -692,7 +700,7 @@ namespace MelneRel
                 } while (iMaxProg == 0);
                 MainForm.Invoke(dMaxProgress, new object[] { iMaxProg });
                 MainForm.Invoke(dProgress, new object[] { iProg });
-                while (iPos < Buffer.GetUpperBound(0))
+                while (iPos < Buffer.Length)
                 {
                     System.Threading.Thread.Sleep(1);
                     iStato = StatoConnessione.WaitRxData;
@@ -779,7 +787,7 @@ namespace MelneRel
                 } while (iMaxProg == 0);
                 MainForm.Invoke(dMaxProgress, new object[] { iMaxProg });
                 MainForm.Invoke(dProgress, new object[] { iProg });
-                while (iPos < Buffer.GetUpperBound(0))
+                while (iPos < Buffer.Length)
                 {
                     ///////parametri di programmazione
                     iLen = (Buffer.Length - iPos) >= PacketLen ? PacketLen : Buffer.Length - iPos;
@@ -890,7 +898,7 @@ namespace MelneRel
             }
             catch (Exception)
             {
-                iStato = StatoConnessione.StandBy;
+                iStato = StatoConnessione.Error;
                 return null;
             }
         }
@@ -993,7 +1001,7 @@ namespace MelneRel
             {
                 Console.WriteLine("Si è verificato un errore nell'invio dati.");
                 Console.WriteLine("{0}", e.Message);
-                iStato = StatoConnessione.StandBy;
+                iStato = StatoConnessione.Error;
             }
         }
         private void WriteCommBlock(byte[] buffer, int len)
@@ -1006,7 +1014,7 @@ namespace MelneRel
             {
                 Console.WriteLine("Si è verificato un errore nell'invio dati.");
                 Console.WriteLine("{0}", ex.Message);
-                iStato = StatoConnessione.StandBy;
+                iStato = StatoConnessione.Error;
             }
         }
 

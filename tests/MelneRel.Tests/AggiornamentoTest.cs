@@ -54,6 +54,45 @@ namespace MelneRel.Tests
             }
         }
 
+        // l'immagine lascia un solo byte dopo i pacchetti interi: anche quello è scritto e verificato
+        [Fact]
+        public void AggiornaUltimoByteDopoIPacchetti()
+        {
+            using (Scheda scheda = new Scheda("--senza-slave"))
+            using (Programma p = new Programma())
+            {
+                p.Esegui(() =>
+                {
+                    Programmer programmer = p.Campo<Programmer>("programmer");
+                    programmer.BufferSlave = null;
+                    programmer.BufferMaster = programmer.BufferMaster.Take(3969).ToArray();
+                    return 0;
+                });
+                Assert.StartsWith(Successo, Aggiorna(p, 1));
+                Assert.Contains("MASTER: scrittura 1 byte a 0F80", scheda.Log.ToString());
+                Assert.Contains("MASTER: lettura 0F80-0F80", scheda.Log.ToString());
+            }
+        }
+
+        // la scheda si scollega mentre lo slave è in programmazione: la scrittura sulla porta fallisce
+        [Fact]
+        public void SchedaScollegataDuranteAggiornamento()
+        {
+            using (Scheda scheda = new Scheda())
+            using (Programma p = new Programma())
+            {
+                p.Clicca("BtnUpgrade", true);
+                for (int i = 0; i < 3; i++)
+                    p.Rispondi("OK");
+                ToolStripStatusLabel stato = p.Campo<ToolStripStatusLabel>("StatusLabelDescrizione");
+                while (!p.Esegui(() => stato.Text.StartsWith("Cancellazione")))
+                    Thread.Sleep(1);
+                // la finestra resta occupata: l'aggiornamento si ferma alla prossima Invoke e la scheda si scollega
+                p.Esegui(() => { Thread.Sleep(500); scheda.Dispose(); return 0; });
+                Assert.StartsWith(Errore, p.Rispondi("OK"));
+            }
+        }
+
         // lo slave contiene già il firmware di serie, con il codice di una centrale P09 o PG09
         [Theory]
         [InlineData("1337811074", Successo)]

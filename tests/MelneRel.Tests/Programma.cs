@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using Microsoft.Win32;
@@ -15,11 +16,12 @@ namespace MelneRel.Tests
 {
     /// <summary>
     /// una scheda nuova (stubs/Board) collegata da socat alla porta indicata;
-    /// con comando "sleep 600" la porta non ha nessuna scheda dietro
+    /// con comando "sleep 600" la porta non ha nessuna scheda dietro; Log raccoglie le righe della scheda
     /// </summary>
     sealed class Scheda : IDisposable
     {
         public static string Board = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Board.exe");
+        public StringBuilder Log = new StringBuilder();
         Process socat;
         string porta;
 
@@ -27,7 +29,9 @@ namespace MelneRel.Tests
         {
             this.porta = porta;
             string exec = comando ?? "mono " + Board + " " + argomenti;
-            socat = Process.Start(new ProcessStartInfo("socat", String.Format("pty,link={0},rawer \"EXEC:{1}\"", porta, exec)) { UseShellExecute = false });
+            socat = Process.Start(new ProcessStartInfo("socat", String.Format("pty,link={0},rawer \"EXEC:{1}\"", porta, exec)) { UseShellExecute = false, RedirectStandardError = true });
+            socat.ErrorDataReceived += (s, e) => { lock (Log) Log.AppendLine(e.Data); };
+            socat.BeginErrorReadLine();
             while (!File.Exists(porta))
                 Thread.Sleep(50);
         }
