@@ -1,0 +1,4 @@
+namespace MelneRel
+{
+    public delegate void ProgEventHandler(object sender, ProgEventArgs e);
+}
