@@ -10,7 +10,7 @@ namespace MelneRel
     public class Programmer
     {
         #region Variables
-        ProgEventHandler h;
+        ProgEventHandler m_OnProgramming;
 
         private bool m_StartSlave;
 
@@ -54,10 +54,10 @@ namespace MelneRel
         public event ProgEventHandler OnProgramming
         {
             [MethodImplAttribute(MethodImplOptions.Synchronized)]
-            add { h += value; }
+            add { m_OnProgramming += value; }
 
             [MethodImplAttribute(MethodImplOptions.Synchronized)]
-            remove { h -= value; }
+            remove { m_OnProgramming -= value; }
         }
 
         public void SetMicroUpgrade()
@@ -73,19 +73,19 @@ namespace MelneRel
                     MainForm.Invoke(dSetText, new object[] { "Apertura porta... " });
                     MainForm.SerialPort.Open();
                     MainForm.Invoke(dAddText, new object[] { "fatto!" });
-                    if (h != null)
-                        h(this, new ProgEventArgs(TYPE_RESULT.Init_Ok));
+                    if (m_OnProgramming != null)
+                        m_OnProgramming(this, new ProgEventArgs(TYPE_RESULT.Init_Ok));
                 }
                 catch (Exception)
                 {
                     MainForm.Invoke(dSetText, new object[] { "Errore apertura porta. Porta non presente o già in uso." });
-                    if (h != null)
-                        h(this, new ProgEventArgs(TYPE_RESULT.PortError, "Errore apertura porta."));
+                    if (m_OnProgramming != null)
+                        m_OnProgramming(this, new ProgEventArgs(TYPE_RESULT.PortError, "Errore apertura porta."));
                 }
             }
             else
-                if (h != null)
-                    h(this, new ProgEventArgs(TYPE_RESULT.Init_Ok));
+                if (m_OnProgramming != null)
+                    m_OnProgramming(this, new ProgEventArgs(TYPE_RESULT.Init_Ok));
 
         }
         public void FullSingleUpgrade()
@@ -105,8 +105,8 @@ namespace MelneRel
                 catch (Exception)
                 {
                     MainForm.Invoke(dSetText, new object[] { "Errore apertura porta. Porta non presente o già in uso." });
-                    if (h != null)
-                        h(this, new ProgEventArgs(TYPE_RESULT.PortError, "Errore apertura porta."));
+                    if (m_OnProgramming != null)
+                        m_OnProgramming(this, new ProgEventArgs(TYPE_RESULT.PortError, "Errore apertura porta."));
                 }
             }
             if (MainForm.SerialPort.IsOpen)
@@ -130,8 +130,8 @@ namespace MelneRel
                                 do { }
                                 while (MainForm.SerialPort.IsOpen);
                                 MainForm.SerialPort.DtrEnable = false;
-					            if (h != null)
-						            h(this, new ProgEventArgs(TYPE_RESULT.Ok));
+					            if (m_OnProgramming != null)
+						            m_OnProgramming(this, new ProgEventArgs(TYPE_RESULT.Ok));
 					            return;
 				            }
 			            }
@@ -141,24 +141,24 @@ namespace MelneRel
                     do { }
                     while (MainForm.SerialPort.IsOpen);
                     MainForm.SerialPort.DtrEnable = false;
-                    if (h != null)
+                    if (m_OnProgramming != null)
                         if (iStato == StatoConnessione.Timeout)
-                            h(this, new ProgEventArgs(TYPE_RESULT.TimeoutError));
+                            m_OnProgramming(this, new ProgEventArgs(TYPE_RESULT.TimeoutError));
                         else
-                            h(this, new ProgEventArgs(TYPE_RESULT.Error));
+                            m_OnProgramming(this, new ProgEventArgs(TYPE_RESULT.Error));
                 }
                 catch (System.Threading.ThreadAbortException)
                 {
                     if (MainForm.SerialPort.IsOpen)
                         MainForm.SerialPort.Close();
-                    if (h != null)
-                        h(this, new ProgEventArgs(TYPE_RESULT.Interrupt, "Operazione interrotta!"));
+                    if (m_OnProgramming != null)
+                        m_OnProgramming(this, new ProgEventArgs(TYPE_RESULT.Interrupt, "Operazione interrotta!"));
                 }
                 catch (Exception)
                 {
                     MainForm.Invoke(dSetText, new object[] { "Si è verificato un errore durante la programmazione." });
-                    if (h != null)
-                        h(this, new ProgEventArgs(TYPE_RESULT.Error, "Errore durante la programmazione"));
+                    if (m_OnProgramming != null)
+                        m_OnProgramming(this, new ProgEventArgs(TYPE_RESULT.Error, "Errore durante la programmazione"));
                 }
             }
         }
@@ -180,8 +180,8 @@ namespace MelneRel
                 catch (Exception)
                 {
                     MainForm.Invoke(dSetText, new object[] { "Errore apertura porta. Porta non presente o già in uso." });
-                    if (h != null)
-                        h(this, new ProgEventArgs(TYPE_RESULT.PortError, "Errore apertura porta."));
+                    if (m_OnProgramming != null)
+                        m_OnProgramming(this, new ProgEventArgs(TYPE_RESULT.PortError, "Errore apertura porta."));
                 }
             }
             if (MainForm.SerialPort.IsOpen)
@@ -229,8 +229,8 @@ namespace MelneRel
                                             do { }
                                             while (MainForm.SerialPort.IsOpen);
                                             MainForm.SerialPort.DtrEnable = false;
-                                            if (h != null)
-                                                h(this, new ProgEventArgs(TYPE_RESULT.Ok));
+                                            if (m_OnProgramming != null)
+                                                m_OnProgramming(this, new ProgEventArgs(TYPE_RESULT.Ok));
                                             return;
                                         }
                                         #endregion
@@ -242,8 +242,8 @@ namespace MelneRel
                                         do { }
                                         while (MainForm.SerialPort.IsOpen);
                                         MainForm.SerialPort.DtrEnable = false;
-                                        if (h != null)
-                                            h(this, new ProgEventArgs(TYPE_RESULT.Ok));
+                                        if (m_OnProgramming != null)
+                                            m_OnProgramming(this, new ProgEventArgs(TYPE_RESULT.Ok));
                                         return;
                                     }
                                 }
@@ -255,24 +255,24 @@ namespace MelneRel
                     do { }
                     while (MainForm.SerialPort.IsOpen);
                     MainForm.SerialPort.DtrEnable = false;
-                    if (h != null)
+                    if (m_OnProgramming != null)
                         if (iStato == StatoConnessione.Timeout)
-                            h(this, new ProgEventArgs(TYPE_RESULT.TimeoutError));
+                            m_OnProgramming(this, new ProgEventArgs(TYPE_RESULT.TimeoutError));
                         else
-                            h(this, new ProgEventArgs(TYPE_RESULT.Error));
+                            m_OnProgramming(this, new ProgEventArgs(TYPE_RESULT.Error));
                 }
                 catch (System.Threading.ThreadAbortException)
                 {
                     if (MainForm.SerialPort.IsOpen)
                         MainForm.SerialPort.Close();
-                    if (h != null)
-                        h(this, new ProgEventArgs(TYPE_RESULT.Interrupt, "Operazione interrotta!"));
+                    if (m_OnProgramming != null)
+                        m_OnProgramming(this, new ProgEventArgs(TYPE_RESULT.Interrupt, "Operazione interrotta!"));
                 }
                 catch (Exception)
                 {
                     MainForm.Invoke(dSetText, new object[] { "Si è verificato un errore durante la programmazione." });
-                    if (h != null)
-                        h(this, new ProgEventArgs(TYPE_RESULT.Error, "Errore durante la programmazione"));
+                    if (m_OnProgramming != null)
+                        m_OnProgramming(this, new ProgEventArgs(TYPE_RESULT.Error, "Errore durante la programmazione"));
                 }
             }
         }
