@@ -43,7 +43,7 @@ namespace MelneRel
             MainForm = mainform;
             
             time = new System.Threading.Timer(new System.Threading.TimerCallback(TimerProc));
-            time.Change(-1, 1000);
+            time.Change(Timeout.Infinite, 1000);
 
             sbRisposta = new StringBuilder();
             UpgradeCode = "0000000000";
@@ -338,7 +338,7 @@ namespace MelneRel
                 iStato = StatoConnessione.WaitRxData;
                 MainForm.SerialPort.Write("U");
                 //attendo risposta per 2 secondi
-                time.Change(2000, -1);
+                time.Change(2000, Timeout.Infinite);
                 while (iStato == StatoConnessione.WaitRxData)
                 {
                     Thread.Sleep(1);
@@ -352,7 +352,7 @@ namespace MelneRel
                         }
                     }
                 }
-                time.Change(-1, 1000);
+                time.Change(Timeout.Infinite, 1000);
                 if (iStato == StatoConnessione.StandBy)
                     return true;
                 else
@@ -385,7 +385,7 @@ namespace MelneRel
                 //Questo comando e' lungo
                 WriteComm(new byte[] { 0x01, 0x00, 0x00, 0x03, 0x07, 0x00 });
 
-                time.Change(3000, -1);
+                time.Change(3000, Timeout.Infinite);
                 while (iStato == StatoConnessione.WaitRxData)
                 {
                     Thread.Sleep(1);
@@ -394,7 +394,7 @@ namespace MelneRel
                         String szRispostaPorta = MainForm.SerialPort.ReadExisting();
                         sbRisposta.Append(szRispostaPorta);
                         if (sbRisposta.ToString().IndexOf("\r\n") == -1)
-                            time.Change(10000, -1);
+                            time.Change(10000, Timeout.Infinite);
                         else
                         {
                             MainForm.Invoke(dAddText, new object[] { "fatto!" });
@@ -402,7 +402,7 @@ namespace MelneRel
                         }
                     }
                 }
-                time.Change(-1, 1000);
+                time.Change(Timeout.Infinite, 1000);
                 if (iStato == StatoConnessione.StandBy)
                     return true;
                 else
@@ -429,7 +429,7 @@ namespace MelneRel
                 else
                     WriteComm(new byte[] { 0x05, 0x00, 0x00, 0x04, 0x00, 0x00, 0xFF, 0xFF, 0x01, 0x00 });
 
-                time.Change(3000, -1);
+                time.Change(3000, Timeout.Infinite);
                 while (iStato == StatoConnessione.WaitRxData)
                 {
                     Thread.Sleep(1);
@@ -445,10 +445,10 @@ namespace MelneRel
                             if (sbRisposta.ToString().IndexOf("\r\n") != -1)
                                 iStato = StatoConnessione.Error;
                             else
-                                time.Change(10000, -1);
+                                time.Change(10000, Timeout.Infinite);
                     }
                 }
-                time.Change(-1, 1000);
+                time.Change(Timeout.Infinite, 1000);
                 if (iStato == StatoConnessione.StandBy)
                 {
                     MainForm.Invoke(dAddText, new object[] { "fatto!" });
@@ -481,7 +481,7 @@ namespace MelneRel
                 iStato = StatoConnessione.WaitRxData;
                 WriteComm(new byte[] { 0x02, 0x00, 0x00, 0x05, 0x0B, 0x00, 0x00 });
 
-                time.Change(3000, -1);
+                time.Change(3000, Timeout.Infinite);
                 while (iStato == StatoConnessione.WaitRxData)
                 {
                     Thread.Sleep(1);
@@ -498,7 +498,7 @@ namespace MelneRel
                         }
                     }
                 }
-                time.Change(-1, 1000);
+                time.Change(Timeout.Infinite, 1000);
                 if (iStato == StatoConnessione.StandBy)
                 {
                     //controllo se il bit BLJB e' gia' settato: BLJB???1 ?????? --> *1* ????? 
@@ -512,7 +512,7 @@ namespace MelneRel
                     iStato = StatoConnessione.WaitRxData;
                     WriteComm(new byte[] { 0x03, 0x00, 0x00, 0x03, 0x0A, 0x04, 0x01, 0x00 });
 
-                    time.Change(3000, -1);
+                    time.Change(3000, Timeout.Infinite);
                     while (iStato == StatoConnessione.WaitRxData)
                     {
                         Thread.Sleep(1);
@@ -525,7 +525,7 @@ namespace MelneRel
                                 iStato = StatoConnessione.StandBy;
                         }
                     }
-                    time.Change(-1, 1000);
+                    time.Change(Timeout.Infinite, 1000);
                     if (iStato == StatoConnessione.StandBy)
                     {
                         MainForm.Invoke(dAddText, new object[] { "fatto!" });
@@ -558,7 +558,7 @@ namespace MelneRel
                 iStato = StatoConnessione.WaitRxData;
                 WriteComm(new byte[] { 0x03, 0x00, 0x00, 0x03, 0x06, 0x00, 0x00, 0x00 });
 
-                time.Change(3000, -1);
+                time.Change(3000, Timeout.Infinite);
                 while (iStato == StatoConnessione.WaitRxData)
                 {
                     Thread.Sleep(1);
@@ -574,7 +574,7 @@ namespace MelneRel
                         }
                     }
                 }
-                time.Change(-1, 1000);
+                time.Change(Timeout.Infinite, 1000);
                 if (iStato == StatoConnessione.StandBy)
                     return true;
                 else
@@ -597,7 +597,7 @@ namespace MelneRel
                 iStato = StatoConnessione.WaitRxData;
                 WriteComm(new byte[] { 0x02, 0x00, 0x00, 0x03, 0x05, 0x01, 0x00 });
 
-                time.Change(3000, -1);
+                time.Change(3000, Timeout.Infinite);
                 while (iStato == StatoConnessione.WaitRxData)
                 {
                     Thread.Sleep(1);
@@ -613,7 +613,7 @@ namespace MelneRel
                         }
                     }
                 }
-                time.Change(-1, 1000);
+                time.Change(Timeout.Infinite, 1000);
                 if (iStato == StatoConnessione.StandBy)
                     return true;
                 else
@@ -641,7 +641,7 @@ namespace MelneRel
                     return false;
                 }
 
-                time.Change(3000, -1);
+                time.Change(3000, Timeout.Infinite);
                 while (iStato == StatoConnessione.Reset)
                 {
                     Thread.Sleep(1);
@@ -661,7 +661,7 @@ namespace MelneRel
                     //LO SLAVE NON HA LA RISPOSTA
                     if (!Init())
                         return false;
-                    time.Change(-1, 1000);
+                    time.Change(Timeout.Infinite, 1000);
                     MainForm.Invoke(dSetText, new object[] { "Start..." });
                     if (WriteComm(new byte[] { 0x04, 0x00, 0x00, 0x03, 0x03, 0x01, 0x00, 0x00, 0x00 }) == null)
                     {
@@ -722,7 +722,7 @@ namespace MelneRel
                     WriteComm(arProg);
                     ////////////parametri di programmazione
 
-                    time.Change(3000, -1);
+                    time.Change(3000, Timeout.Infinite);
                     while (iStato == StatoConnessione.WaitRxData)
                     {
                         Thread.Sleep(1);
@@ -734,7 +734,7 @@ namespace MelneRel
                             if (sbRisposta.ToString().IndexOf(".\r\n") != -1)
                                 iStato = StatoConnessione.StandBy;
                             else
-                                time.Change(10000, -1);
+                                time.Change(10000, Timeout.Infinite);
                         }
                     }
                     if (iStato != StatoConnessione.StandBy)
@@ -748,7 +748,7 @@ namespace MelneRel
                     iCont++;
                     iPos = iPos + iLen;
                 }
-                time.Change(-1, 1000);
+                time.Change(Timeout.Infinite, 1000);
                 if (iStato == StatoConnessione.StandBy)
                 {
                     MainForm.Invoke(dProgress, new object[] { iMaxProg });
@@ -798,13 +798,13 @@ namespace MelneRel
 
                     iStato = StatoConnessione.WaitRxData;
                     String szCommand = WriteComm(arVerify);
-                    time.Change(3000, -1);
+                    time.Change(3000, Timeout.Infinite);
                     while (iStato == StatoConnessione.WaitRxData)
                     {
                         Thread.Sleep(1);
                         if (MainForm.SerialPort.BytesToRead > 0)
                         {
-                            time.Change(3000, -1);
+                            time.Change(3000, Timeout.Infinite);
                             String szRispostaPorta = MainForm.SerialPort.ReadExisting();
                             sbRisposta.Append(szRispostaPorta);
                             if (sbRisposta.ToString().StartsWith(szCommand + "\r\n"))
@@ -815,7 +815,7 @@ namespace MelneRel
                                 szRisp = szRispTemp.Split("\n".ToCharArray());
                                 if (szRisp.Length == iLenReadVerify+1)
                                 {
-                                    time.Change(-1, 1000);
+                                    time.Change(Timeout.Infinite, 1000);
 
                                     for (int i = 0; i < szRisp.Length - 1; i++)
                                         szRisp[i] = szRisp[i].Remove(0, szRisp[i].IndexOf("=") + 1);
@@ -842,7 +842,7 @@ namespace MelneRel
                     iCont++;
                     iPos = iPos + iLen;
                 }
-                time.Change(-1, 1000);
+                time.Change(Timeout.Infinite, 1000);
                 if (iStato == StatoConnessione.StandBy)
                 {
                     MainForm.Invoke(dProgress, new object[] { iMaxProg });
@@ -915,21 +915,21 @@ namespace MelneRel
                 byte[] arVerify = new byte[] { 0x05, 0x00, 0x00, 0x04, (byte)(start / 256), (byte)(start % 256), (byte)((start + end - 1) / 256), (byte)((start + end - 1) % 256), 0x00, 0x00 };
                 iStato = StatoConnessione.WaitRxData;
                 String szCommand = WriteComm(arVerify);
-                time.Change(3000, -1);
+                time.Change(3000, Timeout.Infinite);
                 
                 while (iStato == StatoConnessione.WaitRxData)
                 {
                     Thread.Sleep(1);
                     if (MainForm.SerialPort.BytesToRead > 0)
                     {
-                        time.Change(3000, -1);
+                        time.Change(3000, Timeout.Infinite);
                         String szRispostaPorta = MainForm.SerialPort.ReadExisting();
                         sbRisposta.Append(szRispostaPorta);
                         if (sbRisposta.ToString().StartsWith(szCommand + "\r\n"))
                             sbRisposta.Replace(szCommand + "\r\n", "");
                         if (sbRisposta.ToString().IndexOf("\r\n") >= 0)
                         {
-                            time.Change(-1, 1000);
+                            time.Change(Timeout.Infinite, 1000);
                             String szRisp = sbRisposta.ToString().Replace("\r\n", "");
                             szRisp = szRisp.Remove(0, szRisp.IndexOf("=") + 1);
                             if (szRisp.Equals("FFFFFF"))
@@ -953,20 +953,20 @@ namespace MelneRel
                     byte[] arVerify2 = new byte[] { 0x05, 0x00, 0x00, 0x04, (byte)(start / 256), (byte)(start % 256), (byte)((start + end - 1) / 256), (byte)((start + end - 1) % 256), 0x00, 0x00 };
                     iStato = StatoConnessione.WaitRxData;
                     szCommand = WriteComm(arVerify2);
-                    time.Change(3000, -1);
+                    time.Change(3000, Timeout.Infinite);
                     while (iStato == StatoConnessione.WaitRxData)
                     {
                         Thread.Sleep(1);
                         if (MainForm.SerialPort.BytesToRead > 0)
                         {
-                            time.Change(3000, -1);
+                            time.Change(3000, Timeout.Infinite);
                             String szRispostaPorta = MainForm.SerialPort.ReadExisting();
                             sbRisposta.Append(szRispostaPorta);
                             if (sbRisposta.ToString().StartsWith(szCommand + "\r\n"))
                                 sbRisposta.Replace(szCommand + "\r\n", "");
                             if (sbRisposta.ToString().IndexOf("\r\n") >= 0)
                             {
-                                time.Change(-1, 1000);
+                                time.Change(Timeout.Infinite, 1000);
                                 String szRisp = sbRisposta.ToString().Replace("\r\n", "");
                                 szRisp = szRisp.Remove(0, szRisp.IndexOf("=") + 1);
                                 if (szRisp.Equals(UpgradeCode))
@@ -976,7 +976,7 @@ namespace MelneRel
                             }
                         }
                     }
-                    time.Change(-1, 1000);
+                    time.Change(Timeout.Infinite, 1000);
                     if (iStato == StatoConnessione.StandBy)
                         return true;
                     else
@@ -1026,7 +1026,7 @@ namespace MelneRel
         private byte[] ReadCommBlock(int len, int timeout)
         {
             iStato = StatoConnessione.WaitRxData;
-            time.Change(timeout , -1);
+            time.Change(timeout , Timeout.Infinite);
             byte[] rxBuffer = new byte[len];
             while (iStato == StatoConnessione.WaitRxData)
             {
@@ -1046,7 +1046,7 @@ namespace MelneRel
 
         private void TimerProc(object state)
         {
-            time.Change(-1, 1000);
+            time.Change(Timeout.Infinite, 1000);
             if(iStato != StatoConnessione.StandBy)
             {
                 if (iStato != StatoConnessione.Reset)
