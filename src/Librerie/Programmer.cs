@@ -810,9 +810,7 @@ namespace MelneRel
                             if (sbRisposta.ToString().StartsWith(szCommand + "\r\n"))
                                 sbRisposta.Replace(szCommand + "\r\n", "");
                                 String szRispTemp = sbRisposta.ToString().Replace("\r\n", "\n");
-                                String[] szRisp = null;
-
-                                szRisp = szRispTemp.Split("\n".ToCharArray());
+                                String[] szRisp = szRispTemp.Split("\n".ToCharArray());
                                 if (szRisp.Length == iLenReadVerify+1)
                                 {
                                     time.Change(Timeout.Infinite, 1000);
