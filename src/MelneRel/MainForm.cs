@@ -254,7 +254,6 @@ namespace MelneRel
 				return;
 			}
 
-			string strRegkey = @"Software\Dalvidor\Upgrade";
 			RegistryKey rk = Registry.CurrentUser.OpenSubKey(strRegkey, true);
 			string valueName = "ComPort";
 			string str = (string)ComboBoxPort.SelectedItem;
@@ -370,7 +369,6 @@ namespace MelneRel
 
 			string s = (string)ComboBoxPort.SelectedItem;
 			this.serialPort.PortName = s;
-			string strRegkey = @"Software\Dalvidor\Upgrade";
 			RegistryKey rk = Registry.CurrentUser.OpenSubKey(strRegkey, true);
 			string valueName = "ComPort";
 			rk.SetValue(valueName, s);
